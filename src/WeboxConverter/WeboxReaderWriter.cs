@@ -1,0 +1,115 @@
+using System;
+using System.IO;
+using System.Text;
+using System.Text.RegularExpressions;
+
+namespace WeboxConverter
+{
+	/// <summary>
+	/// ファイル読み書き用クラス
+	/// </summary>
+	public class WeboxReaderWriter
+	{
+		StreamReader sr;
+		StreamWriter sw;
+		string sourceFilePath;
+		string distFilePath;
+		string baseTag;
+		string sourceEncode;
+		string distEncode;
+
+		public WeboxReaderWriter()
+		{
+			sourceFilePath = "";
+			distFilePath = "";
+			baseTag = "./Data/";
+			sourceEncode = "shift-jis";
+			distEncode = "shift-jis";
+		}
+
+		public string SourceFilePath {
+			get {
+				return sourceFilePath;
+			}
+			set {
+				sourceFilePath = value;
+			}
+		}
+
+		public string DistFilePath {
+			get {
+				return distFilePath;
+			}
+			set	{
+				distFilePath = value;
+			}
+		}
+
+
+		public string BaseTag{
+			get	{
+				return baseTag;
+			}
+			set	{
+				baseTag = value;
+			}
+
+		}
+
+		public string SourceEncode {
+			get {
+				return sourceEncode;
+			}
+			set {
+				sourceEncode = value;
+			}
+		}
+
+		public string DistEncode {
+			get {
+				return distEncode;
+			}
+			set	{
+				distEncode = value;
+			}
+		}
+
+		public bool Convert(){
+
+			try {
+				sr = new StreamReader(SourceFilePath, Encoding.GetEncoding(SourceEncode));
+				sw = new StreamWriter(DistFilePath, false, Encoding.GetEncoding(DistEncode));
+
+				StringBuilder sb = new StringBuilder();
+				// 1行ずつ読み込んでタグを置換して書き出す
+				while(sr.Peek() > -1) {
+					sb.Append(sr.ReadLine());
+					sw.WriteLine(replaceTag(sb.ToString(), BaseTag));
+					sb.Remove(0, sb.Length);
+				}
+
+				sr.Close();
+				sw.Close();
+				return true;
+			}catch{
+				return false;
+			}
+		}
+
+		public string replaceTag(string sourceString, string baseHref) {
+			Regex regex = new Regex(@"(.*)<A HREF=""(.*)"" LOCALFILE=""(.*)"" LASTCHECK.*>(.*)</A>");
+			Match m = regex.Match(sourceString);
+			string p1len = "";
+			string p3 = "";
+			string p4 = "";
+			if(m.Success) {
+				p1len = m.Groups[1].Value;
+				p3 = m.Groups[3].Value;
+				p4 = m.Groups[4].Value;
+				p3 = Regex.Replace(p3, @"\\", "/");
+				return p1len + "<A HREF=\"" + baseHref + p3 + "\">" + p4 + "</A>";
+			}
+			return sourceString;
+		}
+	}
+}
