@@ -37,11 +37,11 @@ namespace WeboxConverter.Tests
 			return path;
 		}
 
-		static void AssertConverted(string[] lines, string baseTag)
+		static void AssertConverted(string[] lines)
 		{
 			Assert.Equal(new string[] {
-				"<LI>ニュース: <A HREF=\"" + baseTag + "news/index.html\">今日のニュース</A>",
-				"<A HREF=\"" + baseTag + "site/sub/a.html\">日記</A>",
+				"<LI>ニュース: <A HREF=\"./Data/news/index.html\">今日のニュース</A>",
+				"<A HREF=\"./Data/site/sub/a.html\">日記</A>",
 				"<P>普通の行</P>" }, lines);
 		}
 
@@ -56,7 +56,7 @@ namespace WeboxConverter.Tests
 			rw.DistEncode = "EUC-JP";
 
 			Assert.True(rw.Convert());
-			AssertConverted(File.ReadAllLines(rw.DistFilePath, Encoding.GetEncoding("EUC-JP")), "./Data/");
+			AssertConverted(File.ReadAllLines(rw.DistFilePath, Encoding.GetEncoding("EUC-JP")));
 
 			rw.SourceFilePath = Path.Combine(folder, "missing.html");
 			Assert.False(rw.Convert());
@@ -107,7 +107,7 @@ namespace WeboxConverter.Tests
 			info.UseShellExecute = false;
 			Process process = Process.Start(info);
 			Assert.True(process.WaitForExit(60000));
-			AssertConverted(File.ReadAllLines(wp.DistFilePath, Encoding.GetEncoding("Shift-JIS")), "./Data/");
+			AssertConverted(File.ReadAllLines(wp.DistFilePath, Encoding.GetEncoding("Shift-JIS")));
 		}
 	}
 }
