@@ -65,7 +65,7 @@ namespace WeboxConverter
 		protected virtual object GetValue() {
 			try{
 				// キー名の有無判定
-				if (registryObject.CreateSubKey(registryKeyName) == null){
+				if (registryObject.OpenSubKey(registryKeyName) == null){
 					branchEnabled = false;
 					return null;
 				}

@@ -84,6 +84,9 @@ namespace WeboxConverter.Tests
 
 			Assert.True(read.deleteValue());
 			Assert.False(new WeboxRegistry("HKLM", KeyName, ValueName).Enabled);
+			// キーがなければ作らずに、登録なしとする
+			Assert.False(new WeboxRegistry("HKLM", KeyName + @"\Missing", ValueName).Enabled);
+			Assert.Null(Registry.LocalMachine.OpenSubKey(KeyName + @"\Missing"));
 
 			// Form1_Load が警告して登録を削除する場合
 			parsed.ParseCommandLine("\"" + wp.SelfPath + "\" \"" + wp.SourceFilePath + "\"");
