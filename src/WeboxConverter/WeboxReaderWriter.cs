@@ -99,15 +99,15 @@ namespace WeboxConverter
 		public string replaceTag(string sourceString, string baseHref) {
 			Regex regex = new Regex(@"(.*)<A HREF=""(.*)"" LOCALFILE=""(.*)"" LASTCHECK.*>(.*)</A>");
 			Match m = regex.Match(sourceString);
-			string p1len = "";
-			string p3 = "";
-			string p4 = "";
+			string leadingText = "";
+			string localFile = "";
+			string linkText = "";
 			if(m.Success) {
-				p1len = m.Groups[1].Value;
-				p3 = m.Groups[3].Value;
-				p4 = m.Groups[4].Value;
-				p3 = Regex.Replace(p3, @"\\", "/");
-				return p1len + "<A HREF=\"" + baseHref + p3 + "\">" + p4 + "</A>";
+				leadingText = m.Groups[1].Value;
+				localFile = m.Groups[3].Value;
+				linkText = m.Groups[4].Value;
+				localFile = Regex.Replace(localFile, @"\\", "/");
+				return leadingText + "<A HREF=\"" + baseHref + localFile + "\">" + linkText + "</A>";
 			}
 			return sourceString;
 		}
