@@ -13,7 +13,7 @@ namespace WeboxConverter
 		public string SourceFilePath;
 		public string DistFilePath;
 		public string DataFolder;
-		private bool code;
+		private bool isValid;
 
 		
 		public WeboxParameter()
@@ -24,9 +24,9 @@ namespace WeboxConverter
 			DataFolder = "./Data/";
 		}
 
-		public bool Code
+		public bool IsValid
 		{
-			get { return  code; }
+			get { return  isValid; }
 		}
 
 		public string CommandLine
@@ -51,7 +51,7 @@ namespace WeboxConverter
 
 		public void ParseCommandLine(string commandlineString)
 		{
-			this.code = false;
+			this.isValid = false;
 
 			Regex regex = new Regex("\"(.*)\" \"(.*)\" \"(.*)\" \"(.*)\"");
 
@@ -61,7 +61,7 @@ namespace WeboxConverter
 
 			if (match.Success)
 			{
-				this.code = true;
+				this.isValid = true;
 
 				this.SelfPath = match.Groups[1].ToString();
 				this.SourceFilePath = match.Groups[2].ToString();

@@ -442,7 +442,7 @@ namespace WeboxConverter
 			if(wr.Enabled) {
 				Enable.Checked = wr.Enabled;
 				wp.ParseCommandLine(wr.Value.ToString());
-				if(wp.Code){
+				if(wp.IsValid){
 					DataFolder.Text = wp.DataFolder;
 					if(File.Exists(wp.SourceFilePath)){
 						SourceFilePath.Text = Path.GetFileName(wp.SourceFilePath);

@@ -78,7 +78,7 @@ namespace WeboxConverter.Tests
 			Assert.True(read.Enabled);
 			WeboxParameter parsed = new WeboxParameter();
 			parsed.ParseCommandLine(read.Value.ToString());
-			Assert.True(parsed.Code);
+			Assert.True(parsed.IsValid);
 			Assert.Equal(new string[] { wp.SelfPath, wp.SourceFilePath, wp.DistFilePath, wp.DataFolder },
 				new string[] { parsed.SelfPath, parsed.SourceFilePath, parsed.DistFilePath, parsed.DataFolder });
 
@@ -90,7 +90,7 @@ namespace WeboxConverter.Tests
 
 			// Form1_Load が警告して登録を削除する場合
 			parsed.ParseCommandLine("\"" + wp.SelfPath + "\" \"" + wp.SourceFilePath + "\"");
-			Assert.False(parsed.Code);
+			Assert.False(parsed.IsValid);
 		}
 
 		[Fact]
