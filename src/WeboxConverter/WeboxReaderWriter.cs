@@ -80,12 +80,9 @@ namespace WeboxConverter
 				sr = new StreamReader(SourceFilePath, Encoding.GetEncoding(SourceEncode));
 				sw = new StreamWriter(DistFilePath, false, Encoding.GetEncoding(DistEncode));
 
-				StringBuilder sb = new StringBuilder();
 				// 1行ずつ読み込んでタグを置換して書き出す
 				while(sr.Peek() > -1) {
-					sb.Append(sr.ReadLine());
-					sw.WriteLine(replaceTag(sb.ToString(), BaseTag));
-					sb.Remove(0, sb.Length);
+					sw.WriteLine(replaceTag(sr.ReadLine(), BaseTag));
 				}
 
 				sr.Close();
